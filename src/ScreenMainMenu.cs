@@ -1,0 +1,18 @@
+using UnityEngine;
+using GURLs;
+
+public class ScreenMainMenu : MonoBehaviour
+{
+    private void OnEnable()
+    {
+        // Each enable makes this screen the only entry in ShowHide.menu.
+        UnityEngine.Object.FindObjectOfType<ShowHide>().menu = new GameObject[1]
+        {
+      this.gameObject
+        };
+    }
+    public void StartGame()
+    {
+        MainManager.Instance.GoToScreen(MainManager.Instance.screenFirst);
+    }
+}
