@@ -73,6 +73,7 @@ public class MainManager : MonoBehaviour
     public int loseBase;
     public int loseForLevel;
     public int amazonMoney;
+    public AppType appType;
 
     [Header("Game Values")]
 
@@ -589,6 +590,12 @@ public class MainManager : MonoBehaviour
 
     public void AmazonMoney()
     {
+        // The full Amazon flavour gives its money once.
+        if (appType == AppType.Amazon_iOsFull && PlayerPrefs.GetInt("AmazonMoney", 0) == 0)
+        {
+            PlayerPrefs.SetInt("AmazonMoney", 1);
+            money = money + amazonMoney;
+        }
     }
 
     /// <summary>
