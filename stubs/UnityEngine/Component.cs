@@ -2,75 +2,59 @@
 using System;
 using System.Collections;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Component : Object
 {
-    public class Component : Object
+    [NonSerialized] internal GameObject m_GameObject;
+
+    public GameObject gameObject => m_GameObject;
+    public Transform transform => m_GameObject.transform;
+    public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+    public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
+    public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
+    public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
+}
+
+public class Behaviour : Component
+{
+    [SerializeField] bool m_Enabled = true;
+    // Awake done; OnEnable called and no OnDisable since; Start done.
+    [NonSerialized] internal bool m_Awoken, m_On, m_Started;
+
+    public bool enabled
     {
-        [NonSerialized] internal GameObject m_GameObject;
-
-        public GameObject gameObject => m_GameObject;
-        public Transform transform => m_GameObject.transform;
-
-        public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
+        get { return m_Enabled; }
+        set { if (m_Enabled != value) { m_Enabled = value; Engine.Sync(this); } }
     }
 
-    public class Behaviour : Component
+    public bool isActiveAndEnabled => m_Enabled && gameObject.IsLive;
+}
+
+public class MonoBehaviour : Behaviour
+{
+    // Runs the routine at once up to its first yield.
+    public Coroutine StartCoroutine(IEnumerator routine)
     {
-        [SerializeField] bool m_Enabled = true;
-        // Lifecycle: Awake done, OnEnable called (active and enabled), Start done.
-        [NonSerialized] internal bool m_Awoken, m_On, m_Started;
-
-        public bool enabled
+        if (!gameObject.IsLive)
         {
-            get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled == value) return;
-                m_Enabled = value;
-                Engine.Sync(this);
-            }
+            Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+            return null;
         }
-
-        public bool isActiveAndEnabled => m_Enabled && gameObject.IsLive;
+        var co = new Coroutine { owner = this, routine = routine };
+        Engine.coroutines.Add(co);
+        Engine.Run(co);
+        return co;
     }
 
-    public class MonoBehaviour : Behaviour
+    public void StopCoroutine(Coroutine routine)
     {
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            if (!gameObject.IsLive)
-            {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
-                return null;
-            }
-            var co = new Coroutine { owner = this, routine = routine };
-            Engine.coroutines.Add(co);
-            Engine.Run(co);
-            return co;
-        }
+        if (routine != null) routine.done = true;
+    }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in Engine.coroutines)
-                if (co.owner == this && co.routine == routine) co.done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Engine.coroutines)
-                if (ReferenceEquals(co.owner, this)) co.done = true;
-        }
-
-        public static void print(object message) => Debug.Log(message);
+    public void StopAllCoroutines()
+    {
+        foreach (Coroutine co in Engine.coroutines)
+            if (ReferenceEquals(co.owner, this)) co.done = true;
     }
 }

@@ -1,79 +1,51 @@
 // Stand-in for the Unity engine (UnityEngine): Camera, Canvas, ParticleSystem, audio and Sprite, as plain state.
 using System;
+using System.Linq;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Camera : Behaviour
 {
-    public class Camera : Behaviour
-    {
-        /// <summary>The first enabled Camera on an active object of the loaded scenes.</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (Component c in Engine.components)
-                    if (c is Camera cam && !cam.m_Destroyed && cam.enabled && cam.gameObject.IsLive) return cam;
-                return null;
-            }
-        }
-    }
+    // The first enabled Camera on an active object of the loaded scenes.
+    public static Camera main => Engine.components.OfType<Camera>().FirstOrDefault(c => !c.m_Destroyed && c.enabled && c.gameObject.IsLive);
+}
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-    }
+public class Canvas : Behaviour
+{
+    public int sortingOrder;
+}
 
-    /// <summary>Plays for duration seconds of scaled time after Play, until Stop.</summary>
-    public class ParticleSystem : Component
-    {
-        public float duration = 1;
-        [NonSerialized] bool m_Playing;
-        [NonSerialized] double m_Start;
+// Plays for duration seconds of scaled time after Play, until Stop.
+public class ParticleSystem : Component
+{
+    public float duration = 1;
+    [NonSerialized] double m_Stop = -1;
+    public bool isPlaying => gameObject.IsLive && Time.m_Time < m_Stop;
+    public void Play() => m_Stop = Time.m_Time + duration;
+    public void Stop() => m_Stop = -1;
+}
 
-        public bool isPlaying => m_Playing && gameObject.IsLive && Time.m_Time - m_Start < duration;
+// A sound asset, length in seconds.
+public class AudioClip : Object
+{
+    public float length { get; set; } = 1;
+}
 
-        public void Play(bool withChildren = true)
-        {
-            m_Playing = true;
-            m_Start = Time.m_Time;
-        }
+// Plays on unscaled time; a looping clip plays until Stop.
+public class AudioSource : Behaviour
+{
+    public AudioClip clip;
+    public float volume = 1;
+    public bool loop;
+    [NonSerialized] bool m_Playing;
+    [NonSerialized] double m_Start;
+    public bool isPlaying => m_Playing && clip is not null && (loop || Time.m_Unscaled - m_Start < clip.length);
+    public void Play() { m_Playing = true; m_Start = Time.m_Unscaled; }
+    public void Stop() => m_Playing = false;
+}
 
-        public void Stop(bool withChildren = true) => m_Playing = false;
-    }
-
-    /// <summary>A named sound asset with a length in seconds.</summary>
-    public class AudioClip : Object
-    {
-        public AudioClip() { }
-        public AudioClip(string name, float length = 1) { this.name = name; this.length = length; }
-        public float length { get; set; } = 1;
-    }
-
-    /// <summary>Plays its clip on unscaled time; a looping clip plays until Stop.</summary>
-    public class AudioSource : Behaviour
-    {
-        public AudioClip clip;
-        public float volume = 1;
-        public bool loop;
-        [NonSerialized] bool m_Playing;
-        [NonSerialized] double m_Start;
-
-        public bool isPlaying => m_Playing && clip is not null && (loop || Time.m_Unscaled - m_Start < clip.length);
-
-        public void Play()
-        {
-            m_Playing = true;
-            m_Start = Time.m_Unscaled;
-        }
-
-        public void Stop() => m_Playing = false;
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
-    }
-
-    /// <summary>A named placeholder picture.</summary>
-    public class Sprite : Object
-    {
-        public Sprite() { }
-        public Sprite(string name) { this.name = name; }
-    }
+// A named placeholder picture.
+public class Sprite : Object
+{
+    public Sprite(string name) { this.name = name; }
 }

@@ -2,59 +2,49 @@
 using System;
 using System.Collections;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class YieldInstruction { }
+
+public sealed class Coroutine : YieldInstruction
 {
-    public class YieldInstruction { }
+    internal MonoBehaviour owner;
+    internal IEnumerator routine;
+    internal object wait;
+    internal int frame;
+    internal double start;
+    internal long tick;
+    internal bool done;
+}
 
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal MonoBehaviour owner;
-        internal IEnumerator routine;
-        internal object wait;
-        internal int frame;
-        internal double start;
-        internal long tick;
-        internal bool done;
-    }
+public sealed class WaitForSeconds : YieldInstruction
+{
+    internal readonly float m_Seconds;
+    public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+}
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
+public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+public abstract class CustomYieldInstruction
+{
+    public abstract bool keepWaiting { get; }
+}
 
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
+public sealed class WaitUntil : CustomYieldInstruction
+{
+    readonly Func<bool> m_Predicate;
+    public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+    public override bool keepWaiting => !m_Predicate();
+}
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
+public sealed class WaitWhile : CustomYieldInstruction
+{
+    readonly Func<bool> m_Predicate;
+    public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+    public override bool keepWaiting => m_Predicate();
+}
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly double m_Until;
-        public WaitForSecondsRealtime(float time) { m_Until = Time.m_Unscaled + time; }
-        public override bool keepWaiting => Time.m_Unscaled < m_Until - 1e-6;
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1;
-        public bool allowSceneActivation { get; set; } = true;
-    }
+public class AsyncOperation : YieldInstruction
+{
+    public bool isDone => true;
 }

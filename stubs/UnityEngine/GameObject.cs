@@ -3,126 +3,101 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public sealed class GameObject : Object
 {
-    public sealed class GameObject : Object
+    [NonSerialized] internal bool m_ActiveSelf = true;
+    [NonSerialized] internal SceneData m_Scene;
+    [NonSerialized] internal readonly List<Component> m_Components = new List<Component>();
+    [NonSerialized] readonly Transform m_Transform = new Transform();
+
+    public GameObject(string name) : this(name, Engine.TargetScene()) { }
+
+    internal GameObject(string name, SceneData scene)
     {
-        [NonSerialized] internal bool m_ActiveSelf = true;
-        [NonSerialized] internal SceneData m_Scene;
-        [NonSerialized] internal readonly List<Component> m_Components = new List<Component>();
-        [NonSerialized] readonly Transform m_Transform;
+        this.name = name;
+        m_Scene = scene;
+        Engine.objects.Add(this);
+        Attach(m_Transform);
+    }
 
-        public GameObject() : this("New Game Object") { }
+    /// <summary>Host API: a new root that is a prefab, with all under it: in no scene, never found, no messages.</summary>
+    public static GameObject CreatePrefab(string name) => new GameObject(name, null);
 
-        public GameObject(string name) : this(name, Engine.TargetScene()) { }
+    public Transform transform => m_Transform;
+    public bool activeSelf => m_ActiveSelf;
+    public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy);
+    public bool isPrefab => Root.m_Scene == null;
+    public Scene scene => new Scene(Root.m_Scene);
+    internal GameObject Root => m_Transform.root.gameObject;
+    internal bool IsLive => !m_Destroyed && Root.m_Scene?.loaded == true && activeInHierarchy;
 
-        internal GameObject(string name, SceneData scene)
+    public void SetActive(bool value)
+    {
+        if (m_ActiveSelf == value) return;
+        m_ActiveSelf = value;
+        Engine.Refresh(this);
+    }
+
+    public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+    public Component AddComponent(Type componentType)
+    {
+        var c = (Component)Activator.CreateInstance(componentType, true);
+        Attach(c);
+        Engine.Sync(c);
+        return c;
+    }
+
+    internal void Attach(Component c)
+    {
+        c.m_GameObject = this;
+        m_Components.Add(c);
+        Engine.components.Add(c);
+    }
+
+    public T GetComponent<T>()
+    {
+        foreach (Component c in m_Components)
+            if (!c.m_Destroyed && c is T t) return t;
+        return default;
+    }
+
+    public T GetComponentInParent<T>()
+    {
+        T c = GetComponent<T>();
+        return c != null || m_Transform.m_Parent is null ? c : m_Transform.m_Parent.gameObject.GetComponentInParent<T>();
+    }
+
+    public T GetComponentInChildren<T>(bool includeInactive = false)
+    {
+        var list = new List<T>();
+        Collect(list, includeInactive, true);
+        return list.Count > 0 ? list[0] : default;
+    }
+
+    public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+    {
+        var list = new List<T>();
+        Collect(list, includeInactive, false);
+        return list.ToArray();
+    }
+
+    // Depth-first, self first; first: stop at the first match.
+    internal void Collect<T>(List<T> list, bool includeInactive, bool first)
+    {
+        if (m_Destroyed || !includeInactive && !activeInHierarchy) return;
+        foreach (Component c in m_Components.ToArray())
         {
-            this.name = name;
-            m_Scene = scene;
-            Engine.objects.Add(this);
-            m_Transform = new Transform();
-            Attach(m_Transform);
+            if (c.m_Destroyed || !(c is T t)) continue;
+            list.Add(t);
+            if (first) return;
         }
-
-        /// <summary>Host API: a new root that is a prefab (in no scene; never found, never gets messages).</summary>
-        public static GameObject CreatePrefab(string name) => new GameObject(name, null);
-
-        public Transform transform => m_Transform;
-        public GameObject gameObject => this;
-        public bool activeSelf => m_ActiveSelf;
-        public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy);
-        public bool isPrefab => Root.m_Scene == null;
-        public Scene scene => new Scene(Root.m_Scene);
-
-        internal GameObject Root => m_Transform.root.gameObject;
-        internal bool IsLive => !m_Destroyed && Root.m_Scene?.loaded == true && activeInHierarchy;
-
-        public void SetActive(bool value)
+        foreach (Transform child in m_Transform.m_Children.ToArray())
         {
-            if (m_ActiveSelf == value) return;
-            m_ActiveSelf = value;
-            Engine.Refresh(this);
-        }
-
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-        public Component AddComponent(Type componentType)
-        {
-            var c = (Component)Activator.CreateInstance(componentType, true);
-            Attach(c);
-            Engine.Sync(c);
-            return c;
-        }
-
-        internal void Attach(Component c)
-        {
-            c.m_GameObject = this;
-            m_Components.Add(c);
-            Engine.components.Add(c);
-        }
-
-        public T GetComponent<T>()
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && c is T t) return t;
-            return default;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && c is T t) list.Add(t);
-            return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t is not null; t = t.m_Parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(list, includeInactive, true);
-            return list.Count > 0 ? list[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(list, includeInactive, false);
-            return list.ToArray();
-        }
-
-        // Depth-first, self first; stops at the first match when first is set.
-        internal void Collect<T>(List<T> list, bool includeInactive, bool first)
-        {
-            if (m_Destroyed || !includeInactive && !activeInHierarchy) return;
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (c.m_Destroyed || !(c is T t)) continue;
-                list.Add(t);
-                if (first) return;
-            }
-            foreach (Transform child in m_Transform.m_Children.ToArray())
-            {
-                child.gameObject.Collect(list, includeInactive, first);
-                if (first && list.Count > 0) return;
-            }
+            child.gameObject.Collect(list, includeInactive, first);
+            if (first && list.Count > 0) return;
         }
     }
 }

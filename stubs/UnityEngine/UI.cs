@@ -1,34 +1,32 @@
 // Stand-in for the Unity engine (UnityEngine.UI): Graphic, Text, Image, Selectable and Button as plain state.
 using UnityEngine.Events;
 
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+public abstract class Graphic : Behaviour
 {
-    public abstract class Graphic : Behaviour
-    {
-        public Color color = Color.white;
-    }
+    public Color color = Color.white;
+}
 
-    public class Text : Graphic
-    {
-        public string text = "";
-    }
+public class Text : Graphic
+{
+    public string text = "";
+}
 
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-    }
+public class Image : Graphic
+{
+    public Sprite sprite;
+}
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable = true;
-        public bool IsInteractable() => interactable && isActiveAndEnabled;
-    }
+public class Selectable : Behaviour
+{
+    public bool interactable = true;
+}
 
-    /// <summary>The host presses it with onClick.Invoke().</summary>
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEvent { }
+// The host presses it with onClick.Invoke().
+public class Button : Selectable
+{
+    public class ButtonClickedEvent : UnityEvent { }
 
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
+    public ButtonClickedEvent onClick = new ButtonClickedEvent();
 }
