@@ -211,6 +211,7 @@ public class BattleTests : GameTest
         WaitFor(() => Battle.fighting);
         Click("Pause");
         Assert.Equal(0, Time.timeScale);
+        Assert.Contains("[Ad] interstitial at pause", logs);
         float stamina = Res.player.stamina;
         Res.player.stamina = stamina - 5;
         Host.Wait(1);
@@ -228,5 +229,6 @@ public class BattleTests : GameTest
         Click("Menu");
         Assert.NotNull(Find<ScreenFighterSelect>());
         Assert.Null(BattleP1.Instance);
+        Assert.False(Camera.main.GetComponent<PlayerFollow>().enabled);
     }
 }
