@@ -49,7 +49,6 @@ public class FightersManager : MonoBehaviour
     }
 
     int enemyFighter;
-    int enemyDifficulty = 1;
 
     void Awake()
     {
@@ -84,7 +83,6 @@ public class FightersManager : MonoBehaviour
 
     public void SetEnemyDifficulty(int level)
     {
-        enemyDifficulty = level;
         MainManager.Instance.battleDifficulty = level;
     }
 
@@ -115,7 +113,7 @@ public class FightersManager : MonoBehaviour
         Fighter.Stats stats = fightersBase[enemyFighter].myStats;
         for (int i = 0; i < 8; i++)
         {
-            stats[i] = Mathf.Min(10, stats[i] + enemyDifficulty - 1);
+            stats[i] = Mathf.Min(10, stats[i] + MainManager.Instance.battleDifficulty - 1);
         }
         return stats;
     }

@@ -27,8 +27,6 @@ public class Behaviour : Component
         get { return m_Enabled; }
         set { if (m_Enabled != value) { m_Enabled = value; Engine.Sync(this); } }
     }
-
-    public bool isActiveAndEnabled => m_Enabled && gameObject.IsLive;
 }
 
 public class MonoBehaviour : Behaviour

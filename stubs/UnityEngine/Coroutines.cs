@@ -46,5 +46,4 @@ public sealed class WaitWhile : CustomYieldInstruction
 
 public class AsyncOperation : YieldInstruction
 {
-    public bool isDone => true;
 }

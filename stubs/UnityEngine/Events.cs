@@ -56,23 +56,10 @@ public abstract class UnityEventBase
 public class UnityEvent : UnityEventBase
 {
     public void AddListener(UnityAction call) => m_Listeners.Add(call);
-    public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
 
     public void Invoke()
     {
         InvokePersistent();
         foreach (Delegate d in m_Listeners.ToArray()) ((UnityAction)d)();
-    }
-}
-
-public class UnityEvent<T0> : UnityEventBase
-{
-    public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-    public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
-
-    public void Invoke(T0 arg0)
-    {
-        InvokePersistent();
-        foreach (Delegate d in m_Listeners.ToArray()) ((UnityAction<T0>)d)(arg0);
     }
 }

@@ -28,7 +28,6 @@ public sealed class GameObject : Object
     public Transform transform => m_Transform;
     public bool activeSelf => m_ActiveSelf;
     public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy);
-    public bool isPrefab => Root.m_Scene == null;
     public Scene scene => new Scene(Root.m_Scene);
     internal GameObject Root => m_Transform.root.gameObject;
     internal bool IsLive => !m_Destroyed && Root.m_Scene?.loaded == true && activeInHierarchy;

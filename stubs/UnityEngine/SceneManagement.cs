@@ -20,8 +20,6 @@ public struct Scene
     internal Scene(SceneData data) { m_Data = data; }
     public string name => m_Data?.name;
     public int buildIndex => m_Data?.buildIndex ?? -1;
-    public string path => SceneUtility.GetScenePathByBuildIndex(buildIndex);
-    public bool IsValid() => m_Data != null;
 }
 
 public static class SceneUtility
@@ -46,7 +44,6 @@ public static class SceneManager
     }
 
     public static int sceneCountInBuildSettings => s_Registered.Count;
-    public static int sceneCount => s_Loaded.Count;
     internal static string NameOf(int i) => i >= 0 && i < s_Registered.Count ? s_Registered[i].name : null;
     static int IndexOf(string nameOrPath) => s_Registered.FindIndex(r => r.name == Path.GetFileNameWithoutExtension(nameOrPath));
 

@@ -27,8 +27,6 @@ public class Transform : Component, IEnumerable
 
     public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
     public Transform root => m_Parent is null ? this : m_Parent.root;
-    public int childCount => m_Children.Count;
-    public Transform GetChild(int index) => m_Children[index];
     public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
     public void SetParent(Transform p) => SetParent(p, true);
