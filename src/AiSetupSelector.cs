@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 public class AiSetupSelector : MonoBehaviour
@@ -31,14 +30,6 @@ public class AiSetupSelector : MonoBehaviour
     {
         if (rows == null || rows.Length == 0) return;
 
-        setups = rows.Select(r => new AiSetup
-        {
-            toHeavyAttack = r.toHeavyAttack,
-            toDodgeInsteadOfBlock = r.toDodgeInsteadOfBlock,
-            toAttackAfterRepeatStance = r.toAttackAfterRepeatStance,
-            toRepeatStance = r.toRepeatStance,
-            toStanceResponseAfterAttack = r.toStanceResponseAfterAttack,
-            toChangeStanceBeforeAttack = r.toChangeStanceBeforeAttack
-        }).ToArray();
+        setups = rows;
     }
 }

@@ -4,12 +4,6 @@ using System;
 /// One row of the ai_setup sheet: one AI setup.
 /// </summary>
 [Serializable]
-public class AiTableSetup
+public class AiTableSetup : AiSetup
 {
-    public int toHeavyAttack;
-    public int toDodgeInsteadOfBlock;
-    public int toAttackAfterRepeatStance;
-    public int toRepeatStance;
-    public int toStanceResponseAfterAttack;
-    public int toChangeStanceBeforeAttack;
 }

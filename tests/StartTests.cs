@@ -13,6 +13,9 @@ public class StartTests : GameTest
         Assert.Equal(2000, FightersManager.Instance.fightersBase[2].price);
         Assert.StartsWith("Heavy armor", FightersManager.Instance.fightersBase[2].myDescription);
         Assert.Equal(1500, LocationsManager.Instance.locations[1].price);
+        Assert.Equal(50, AiSetupSelector.Instance.setups[2].toDodgeInsteadOfBlock);
+        ResourcesManager.Instance.NewRound((Fighter.Stats)0, (Fighter.Stats)0);
+        Assert.Equal(80, ResourcesManager.Instance.player.maxHealth);
         Assert.True(SoundManager.Instance.GetComponent<AudioSource>().isPlaying);
     }
 
