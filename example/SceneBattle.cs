@@ -98,7 +98,7 @@ public static partial class Scene
 
     static WinsIndicator Wins(GameObject screen, string name)
     {
-        WinsIndicator wins = AddImage(screen, name, Blank("NoWin")).gameObject.AddComponent<WinsIndicator>();
+        WinsIndicator wins = AddImage(screen, name).gameObject.AddComponent<WinsIndicator>();
         wins.noWin = Blank("NoWin");
         wins.win = Blank("Win");
         return wins;
