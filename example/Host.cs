@@ -56,7 +56,8 @@ public static class Host
     }
 
     /// <summary>
-    /// Each active Text as "name: text" and each active Button as [name], marked when not interactable.
+    /// Each active Text as "name: text", each active Button as [name], marked when not interactable,
+    /// each active Image with a sprite as "name: sprite", and each stat bar's cells on one line.
     /// </summary>
     public static string Show()
     {
@@ -70,6 +71,14 @@ public static class Host
             else if (component is Button button)
             {
                 screen.AppendLine("[" + button.name + "]" + (button.interactable ? "" : " (not interactable)"));
+            }
+            else if (component is OneStatView stat)
+            {
+                screen.AppendLine(stat.name + ": " + string.Join(" ", stat.imgParent.Cast<Transform>().Select(cell => cell.GetComponent<Image>().sprite?.name)));
+            }
+            else if (component is Image image && image.sprite != null && image.GetComponentInParent<OneStatView>() == null)
+            {
+                screen.AppendLine(image.name + ": " + image.sprite.name);
             }
         }
         return screen.ToString();

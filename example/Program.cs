@@ -3,13 +3,15 @@ using System.Globalization;
 
 /// <summary>
 /// The start: loads the scene, shows the main menu, then reads one command a line:
-/// click NAME, wait SECONDS, show, quit. With --location-scenes each arena is a scene of its own.
+/// click NAME, wait SECONDS, show, quit. With --location-scenes each arena is a scene of its own;
+/// --amazon starts the Amazon flavour.
 /// </summary>
 public static class Program
 {
     public static void Main(string[] args)
     {
         Scene.locationsAreAlsoScenes = Array.IndexOf(args, "--location-scenes") >= 0;
+        Scene.appType = Array.IndexOf(args, "--amazon") >= 0 ? AppType.Amazon_iOsFull : AppType.GooglePlay_iOsFree;
         Host.Load();
         Console.Write(Host.Show());
         string line;

@@ -17,6 +17,11 @@ public static partial class Scene
     /// </summary>
     public static bool locationsAreAlsoScenes;
 
+    /// <summary>
+    /// Set before loading to start a flavour of the game other than the free one (MainManager.appType).
+    /// </summary>
+    public static AppType appType;
+
     static readonly string[] locationNames = { "Dojo", "Castle", "Colosseum" };
     static readonly string[] fighterNames = { "Ronin", "Valkyrie", "Knight", "Samurai", "Shieldmaiden", "Viking" };
     static readonly bool[] fighterIsFemale = { false, true, false, false, true, false };
@@ -103,6 +108,7 @@ public static partial class Scene
         canvas.AddComponent<Canvas>();
 
         MainManager main = new GameObject("MainManager").AddComponent<MainManager>();
+        main.appType = appType;
         main.canvas = canvas.transform;
         main.mainCamera = camera.transform;
         main.interBlinker = Blinker(canvas, null).GetComponent<BlinkerScript>();

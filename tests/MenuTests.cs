@@ -167,6 +167,9 @@ public class MenuTests : GameTest
             Click("Locations");
             Click("Next");
             Assert.Equal("Castle", SceneManager.GetActiveScene().name);
+            Click("CheatReset");
+            Assert.True(Shows("Start"));
+            Assert.Equal("Dojo", SceneManager.GetActiveScene().name);
         }
         finally
         {

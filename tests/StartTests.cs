@@ -38,13 +38,22 @@ public class StartTests : GameTest
     [Fact]
     public void AmazonMoneyIsGivenOnceOnlyInTheAmazonFlavour()
     {
-        MainManager.Instance.AmazonMoney();
+        Click("Start");
         Assert.Equal(0, MainManager.Instance.money);
 
-        MainManager.Instance.appType = AppType.Amazon_iOsFull;
-        MainManager.Instance.AmazonMoney();
-        MainManager.Instance.AmazonMoney();
-        Assert.Equal(3000, MainManager.Instance.money);
+        Scene.appType = AppType.Amazon_iOsFull;
+        try
+        {
+            Host.Load();
+            Click("Start");
+            Host.Load();
+            Click("Start");
+            Assert.Equal(3000, MainManager.Instance.money);
+        }
+        finally
+        {
+            Scene.appType = AppType.GooglePlay_iOsFree;
+        }
     }
 
     [Fact]
