@@ -9,8 +9,8 @@ public class FakeLANRIDORElementsStatusCopier : MonoBehaviour
 
     private void Awake()
     {
-        // One delegate instance is kept so the handler added to CoolTool is always the same
-        // object.
+        // One delegate instance is kept so the handler added to CoolTool is the same object that
+        // OnDestroy removes.
         activate = (isOn) => { gameObject.SetActive(isOn); };
         switch (type)
         {
@@ -27,6 +27,12 @@ public class FakeLANRIDORElementsStatusCopier : MonoBehaviour
             // state.
             default: Debug.LogError("[GameObject]" + gameObject + ": Логика для этого типа элемента не написана"); break;
         }
+    }
+
+    private void OnDestroy()
+    {
+        CoolTool.OnResetCrosspromo -= activate;
+        CoolTool.OnResetYoutube -= activate;
     }
 
     private enum LANRIDORElementType

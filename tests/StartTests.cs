@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +70,9 @@ public class StartTests : GameTest
         Assert.Equal(0, MainManager.Instance.money);
         Assert.Equal(0, PlayerPrefs.GetInt("Money"));
         Assert.True(Shows("Start"));
+        // The destroyed menu's Youtube element no longer listens to the SDK; the reloaded one does.
+        Delegate youtube = (Delegate)typeof(CoolTool).GetField("OnResetYoutube", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Single(youtube.GetInvocationList());
     }
 
     [Fact]
