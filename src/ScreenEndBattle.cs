@@ -12,14 +12,11 @@ public class ScreenEndBattle : MonoBehaviour
     private void OnEnable()
     {
         // Each enable makes this screen the only entry in ShowHide.menu.
-        UnityEngine.Object.FindObjectOfType<ShowHide>().menu = new GameObject[1]
-        {
-      this.gameObject
-        };
-        this.winOrLose.text = !MainManager.Instance.playerWonBattle ? "YOU LOSE!" : "YOU WIN!";
+        FindObjectOfType<ShowHide>().menu = new[] { gameObject };
+        winOrLose.text = MainManager.Instance.playerWonBattle ? "YOU WIN!" : "YOU LOSE!";
         if (MainManager.Instance.playerWonBattle)
-            this.TitleImage.sprite = this.WinSprite;
-        this.rewardText.text = MainManager.Instance.EndBattleMoney().ToString();
+            TitleImage.sprite = WinSprite;
+        rewardText.text = MainManager.Instance.EndBattleMoney().ToString();
     }
     public void Replay()
     {

@@ -6,10 +6,7 @@ public class ScreenMainMenu : MonoBehaviour
     private void OnEnable()
     {
         // Each enable makes this screen the only entry in ShowHide.menu.
-        UnityEngine.Object.FindObjectOfType<ShowHide>().menu = new GameObject[1]
-        {
-      this.gameObject
-        };
+        FindObjectOfType<ShowHide>().menu = new[] { gameObject };
     }
     public void StartGame()
     {
