@@ -52,7 +52,7 @@ public class LocationsManager : MonoBehaviour {
 			// The key format must match OwnDisplayed; only a stored 1 counts as owned.
 			ownedLocations[i] = PlayerPrefs.GetInt("Location_"+ i +"_owned", 0) == 1;
 
-			locations[i].model = Instantiate(locations[i].prefab, transform, false) as GameObject;
+			locations[i].model = Instantiate(locations[i].prefab, transform, false);
 		}
 
 		if(locationsAreAlsoScenes) {

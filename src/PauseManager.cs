@@ -1,5 +1,4 @@
 using GURLs;
-using System;
 using UnityEngine;
 
 public class PauseManager: MonoBehaviour
@@ -10,7 +9,7 @@ public class PauseManager: MonoBehaviour
     {
         panelPause.SetActive(state);
         // timeScale is 0 while paused and 1 otherwise.
-        Time.timeScale = Convert.ToInt32((!state));
+        Time.timeScale = state ? 0 : 1;
         MainManager.Instance.CurrentProcess = state ? MainManager.GameProcess.Pause : MainManager.GameProcess.Fight;
         // While paused, ShowHide gets this object as its only menu entry; after unpausing, it gets
         // a null entry.

@@ -32,7 +32,7 @@ public class StatsView : MonoBehaviour
                 }
                 // Affordable only below the cap and when cost does not exceed money, e.g. cost 200
                 // with 200 money is affordable.
-                statsArray[i].SetEnoughMoneyStatus(currentFighter.myStats[i] >= 10 ? false : FightersManager.Instance.statCosts[i][currentFighter.myStats[i]] > MainManager.Instance.money ? false : true);
+                statsArray[i].SetEnoughMoneyStatus(currentFighter.myStats[i] < 10 && FightersManager.Instance.statCosts[i][currentFighter.myStats[i]] <= MainManager.Instance.money);
             }
         }
         else
