@@ -348,14 +348,14 @@ public class BattleAI : MonoBehaviour
 
         anim.SetBool("ATK Standart", false);
 
-        bool keepBBackwards;
+        bool playerPushedBack;
 
         // A strike only meets a block when both fighters share a stance.
         if (BattleManager.Instance.AreWeInTheSameStance())
         {
             if (BattleManager.Instance.IsPlayerBlocking())
             {
-                BattleManager.Instance.PlayerBreakBlock(false, out keepBBackwards);
+                BattleManager.Instance.PlayerBreakBlock(false, out playerPushedBack);
                 startZ = transform.localPosition.z;
                 anim.SetBool("REWIND", true);
 
@@ -367,7 +367,7 @@ public class BattleAI : MonoBehaviour
                     playerIsIdle = false;
                     mustEnableControlsWhenPlayerIsIdle = true;
                 }
-                else if (keepBBackwards) mustStepCloserWhenIdle = true;
+                else if (playerPushedBack) mustStepCloserWhenIdle = true;
 
                 return;
             }
@@ -387,10 +387,10 @@ public class BattleAI : MonoBehaviour
         }
         else
         {
-            BattleManager.Instance.PlayerGetHit(false, out keepBBackwards);
+            BattleManager.Instance.PlayerGetHit(false, out playerPushedBack);
 
             // Follows only when the hit pushed the player back.
-            if (keepBBackwards)
+            if (playerPushedBack)
             {
                 mustEnableControlsWhenIdle = true;
 
@@ -409,13 +409,13 @@ public class BattleAI : MonoBehaviour
         if (isHit) return;
         anim.SetBool("ATK Heavy", false);
         SoundManager.Instance.PlaySound(isFemale ? SoundManager.Instance.heavyFemale : SoundManager.Instance.heavyMale, SoundManager.Instance.enemyVolume);
-        bool keepBBackwards;
+        bool playerPushedBack;
 
         if (BattleManager.Instance.AreWeInTheSameStance())
         {
             if (BattleManager.Instance.IsPlayerBlocking())
             {
-                BattleManager.Instance.PlayerBreakBlock(true, out keepBBackwards);
+                BattleManager.Instance.PlayerBreakBlock(true, out playerPushedBack);
                 startZ = transform.localPosition.z;
                 anim.SetBool("REWIND", true);
 
@@ -424,7 +424,7 @@ public class BattleAI : MonoBehaviour
                     playerIsIdle = false;
                     mustEnableControlsWhenPlayerIsIdle = true;
                 }
-                else if (keepBBackwards) mustStepCloserWhenIdle = true;
+                else if (playerPushedBack) mustStepCloserWhenIdle = true;
 
                 return;
             }
@@ -443,9 +443,9 @@ public class BattleAI : MonoBehaviour
         }
         else
         {
-            BattleManager.Instance.PlayerGetHit(true, out keepBBackwards);
+            BattleManager.Instance.PlayerGetHit(true, out playerPushedBack);
 
-            if (keepBBackwards)
+            if (playerPushedBack)
             {
                 startZ = transform.localPosition.z;
                 mustEnableControlsWhenIdle = true;

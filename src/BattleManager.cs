@@ -247,12 +247,12 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The AI's strike lands. keepBBackwards tells the AI to follow the player, false when the
+    /// The AI's strike lands. playerPushedBack tells the AI to follow the player, false when the
     /// player died or the fight is over.
     /// </summary>
-    public void PlayerGetHit(bool heavy, out bool keepBBackwards)
+    public void PlayerGetHit(bool heavy, out bool playerPushedBack)
     {
-        keepBBackwards = false;
+        playerPushedBack = false;
         if (!fighting) return;
 
         bool crit = ResourcesManager.Instance.HitPlayer(heavy);
@@ -264,16 +264,16 @@ public class BattleManager : MonoBehaviour
             return;
         }
         BattleP1.Instance.GetHit();
-        keepBBackwards = true;
+        playerPushedBack = true;
     }
 
     /// <summary>
-    /// keepBBackwards: the player was pushed back a step.
+    /// playerPushedBack: the player was pushed back a step.
     /// </summary>
-    public void PlayerBreakBlock(bool heavy, out bool keepBBackwards)
+    public void PlayerBreakBlock(bool heavy, out bool playerPushedBack)
     {
         BattleP1.Instance.effects.EmitSparks();
-        keepBBackwards = BattleP1.Instance.BreakBlock();
+        playerPushedBack = BattleP1.Instance.BreakBlock();
     }
 
     /// <summary>
