@@ -94,7 +94,7 @@ public class Animator : Behaviour
     public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
         Current is AnimatorState s ? new AnimatorStateInfo(s.name, m_Time, s.length) : default;
 
-    // Frame step 5: one transition, time, events (sent to every MonoBehaviour here), end of state.
+    // Each frame after the coroutines resumed: one transition, time, events (sent to every MonoBehaviour here), end of state.
     internal void Tick()
     {
         AnimatorState s = Current;

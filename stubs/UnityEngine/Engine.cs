@@ -143,7 +143,7 @@ public static class Engine
         co.tick = s_EndOfFrame;
     }
 
-    // Step 4 (null, WaitForSeconds, WaitUntil, WaitWhile: yielded in an earlier frame) or step 8 (WaitForEndOfFrame).
+    // After Update (null, WaitForSeconds, WaitUntil, WaitWhile: yielded in an earlier frame) or at the end of the frame (WaitForEndOfFrame).
     static void Resume(bool endOfFrame)
     {
         foreach (Coroutine co in coroutines.ToArray())

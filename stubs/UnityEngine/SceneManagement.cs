@@ -99,7 +99,7 @@ public static class SceneManager
         if (Engine.building.Count == 0) Engine.AwakeAll();
     }
 
-    // Frame step 7: OnDisable everywhere, destroy and unload every scene, build the pending one, make it active.
+    // At the end of a frame, after the pending destroys: OnDisable everywhere, destroy and unload every scene, build the pending one, make it active.
     internal static void LoadPending()
     {
         int i = s_Pending;
